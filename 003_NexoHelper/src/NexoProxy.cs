@@ -316,17 +316,17 @@ namespace NexoHelper
                 // The counterparty depends on the document type: the buyer on customer orders, the
                 // receiving party on supplier orders, and the recipient on invoices and receipts.
                 // Other types leave it null.
-                if (e.Typ == DokumentTyp.ZamowienieOdbiorcy)
+                if (e.Typ == DokumentTyp.ZK)
                 {
                     podmiot = d.PodmiotZamawiajacy();
                 }
 
-                else if (e.Typ == DokumentTyp.ZamowienieDostawcy)
+                else if (e.Typ == DokumentTyp.ZD)
                 {
                     podmiot = d.PodmiotPrzyjmujacyZamowienie();
                 }
 
-                else if (e.Typ == DokumentTyp.FakturaSprzedazy || e.Typ == DokumentTyp.ParagonSprzedazy)
+                else if (e.Typ == DokumentTyp.FS || e.Typ == DokumentTyp.PA)
                 {
                     podmiot = d.PodmiotOdbiorca();
                 }
@@ -340,7 +340,7 @@ namespace NexoHelper
                         KodKreskowy = p.AsortymentAktualny.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy == null ? null : p.AsortymentAktualny.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod,
                         Symbol = p.AsortymentAktualny.Symbol,
                         Nazwa = p.AsortymentAktualny.Nazwa,
-                        Ilosc =  e.Typ == DokumentTyp.ZamowienieDostawcy || e.Typ == DokumentTyp.ZamowienieOdbiorcy ? p.IloscDoRealizacji == null ? 0 :  p.IloscDoRealizacji.PozostalaIlosc : p.Ilosc,
+                        Ilosc =  e.Typ == DokumentTyp.ZD || e.Typ == DokumentTyp.ZK ? p.IloscDoRealizacji == null ? 0 :  p.IloscDoRealizacji.PozostalaIlosc : p.Ilosc,
                         Uwagi = p.AsortymentAktualny.Uwagi
                     });
                 }

@@ -50,5 +50,7 @@ namespace MINODOR.Common.Models
         PA = 21,
         RS = 22,
         Komplet = 9999,
+        ZL,
+        ZW,
     }
 }

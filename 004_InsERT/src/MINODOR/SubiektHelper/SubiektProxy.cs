@@ -234,7 +234,7 @@ WHERE
                     case CenaNettoRodzaj.Zakupu:
                         t.CenaNetto = reader.GetNullableDecimal("CenaZakupu");
                         break;
-                    case CenaNettoRodzaj.Ewidencyjna:
+                    case CenaNettoRodzaj.Sprzedazy:
                         t.CenaNetto = reader.GetDecimal("CenaNetto");
                         break;
                 }
