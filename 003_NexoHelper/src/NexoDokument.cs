@@ -8,6 +8,8 @@ using InsERT.Moria.Sfera;
 using System;
 using MINODOR.Common.Models;
 using System.Linq;
+using Magazyn = InsERT.Moria.ModelDanych.Magazyn;
+using PozycjaDokumentu = InsERT.Moria.ModelDanych.PozycjaDokumentu;
 
 namespace NexoHelper
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MINODOR.Common.Models;
 using InsERT.Moria.Dokumenty.Logistyka;
@@ -30,6 +31,17 @@ namespace NexoHelper
                 default:
                     throw new Exception(String.Format("Dokument o typie {0} nie jest obsługiwany", dokumentTyp));
             }
+        }
+
+        /// <summary>
+        /// Keeps only the documents whose status code is one of statusy, each DokumentStatus standing
+        /// for its own numeric value.
+        /// </summary>
+        public static IQueryable<Dokument> FiltrujPoStatusach(Uchwyt sfera, IQueryable<Dokument> dokumenty, DokumentTyp dokumentTyp, IEnumerable<DokumentStatus> statusy)
+        {
+            var kody = statusy.Select(s => (int)s).ToList();
+            // The query is deferred and runs only when the caller enumerates it.
+            return dokumenty.Where(d => kody.Contains(d.Status));
         }
     }
 }
