@@ -474,9 +474,7 @@ WHERE
                     // Returning here leaves the document partly filled and never shown.
                     if (!SprawdzTowar(pos))
                         return;
-                    var symbol = pos.Symbol.Trim();
-                    // The symbol is used when present, otherwise the barcode; the trimmed symbol
-                    // above is not what gets passed.
+                    // The symbol is used when present, otherwise the barcode.
                     var towar = String.IsNullOrEmpty(pos.Symbol) ? pos.KodKreskowy : pos.Symbol;
                     InsERT.SuPozycja p = (InsERT.SuPozycja)dok.Pozycje.Dodaj(towar);
                     p.IloscJm = (dynamic)pos.Ilosc;
@@ -605,6 +603,12 @@ WHERE
                 w.KodyKreskowe.Podstawowy = t.KodKreskowy;
                 w.Zapisz();
             }
+        }
+        public void AktulizujPoleWlasne(string numerDokumentu, string nazwaPola, string wartosc)
+        {
+            var dok = (SuDokument)subiekt.Dokumenty.Wczytaj(numerDokumentu);
+            dok[nazwaPola] = wartosc;
+            dok.Zapisz();
         }
 
         public List<Grupa> PobierzGrupyCenowe()
