@@ -4,8 +4,5 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 source stubs/srodowisko.sh
-dotnet build MINODOR.slnx -nologo -v q
-stubs/baza.sh start
-trap 'stubs/baza.sh stop' EXIT
 program=001_MINODORAsystentSGT2/bin/Debug/net48/MINODOR.AsystentSGT2.exe
 if [ -n "${DISPLAY:-}" ]; then mono "$program" "$@"; else xvfb-run -a mono "$program" "$@"; fi
