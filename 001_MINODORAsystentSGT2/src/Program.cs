@@ -55,12 +55,16 @@ namespace MINODOR.AsystentSGT2
                             NumerDokumentuBazowego = args.Length > 3 ? args[3] : null,
                             Pozycje = kolektor.Odczytaj()
                         };
+                        // The back-end returns without a word when an item is refused; it reports 100 only
+                        // once every item is on the document.
+                        var utworzony = false;
                         Wykonaj("Tworzenie dokumentu", () =>
                         {
-                            proxy.UtworzDokument(dokument, () => false, p => { });
+                            proxy.UtworzDokument(dokument, () => false, p => utworzony |= p == 100);
                             return true;
                         });
-                        Util.ShowInformation("Dokument został utworzony");
+                        if (utworzony)
+                            Util.ShowInformation("Dokument został utworzony");
                     }
                     else if (args.Length > 0 && args[0] == "zapis")
                     {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Xunit;
@@ -105,6 +106,23 @@ namespace MINODOR.Tests
             var nowe = PozycjeFZ(ustawienia).Where(p => !przed.Any(q => q.NumerDokumentu == p.NumerDokumentu)).ToList();
             Assert.Single(nowe.Select(p => p.NumerDokumentu).Distinct());
             Assert.Equal(new[] { "MLOTEK 3", "WKRETAK 2" }, nowe.Select(p => $"{p.Symbol} {p.Ilosc:0.##}").OrderBy(s => s));
+        }
+
+        [Fact]
+        public void StartPoOdrzuconejPozycjiNieZglaszaDokumentu()
+        {
+            var ustawienia = Ustawienia();
+            ustawienia.KatalogKolektora = Path.Combine(NowyKatalog(), "kolektor");
+            var plik = Path.Combine(NowyKatalog(), "odczyt.csv");
+            File.WriteAllLines(plik, new[] { ";;bez kodu;1" });
+            var odczyt = Okna.Odpowiedz("Open", plik);
+            var blad = Okna.Odpowiedz("Błąd");
+            var koniec = new CancellationTokenSource();
+            var informacja = Okna.Odpowiedz("Informacja", przerwij: koniec.Token);
+            Program.Uruchom(ustawienia, new[] { "odczyt", "WZ" });
+            koniec.Cancel();
+            Assert.True(odczyt.Result && blad.Result);
+            Assert.False(informacja.Result);
         }
 
         static List<PozycjaDokumentu> PozycjeFZ(Ustawienia ustawienia)
