@@ -15,10 +15,17 @@ namespace MINODOR.Tests
 {
     public class ProgramTests
     {
+        /// <summary>
+        /// The program's settings, with the collector's working folder in a new temporary folder.
+        /// </summary>
         static Ustawienia Ustawienia()
         {
             using (var plik = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ustawienia.xml")))
-                return (Ustawienia)new XmlSerializer(typeof(Ustawienia)).Deserialize(plik);
+            {
+                var ustawienia = (Ustawienia)new XmlSerializer(typeof(Ustawienia)).Deserialize(plik);
+                ustawienia.KatalogKolektora = Path.Combine(NowyKatalog(), "kolektor");
+                return ustawienia;
+            }
         }
 
         static string NowyKatalog()
@@ -72,7 +79,6 @@ namespace MINODOR.Tests
         public void StartZapisujeTowaryMagazynuDoKolektora()
         {
             var ustawienia = Ustawienia();
-            ustawienia.KatalogKolektora = Path.Combine(NowyKatalog(), "kolektor");
             var plik = Path.Combine(NowyKatalog(), "towary.csv");
             var zapis = Okna.Odpowiedz("Save As", plik);
             var informacja = Okna.Odpowiedz("Informacja");
@@ -94,7 +100,6 @@ namespace MINODOR.Tests
         public void StartTworzyDokumentZOdczytuKolektora()
         {
             var ustawienia = Ustawienia();
-            ustawienia.KatalogKolektora = Path.Combine(NowyKatalog(), "kolektor");
             var plik = Path.Combine(NowyKatalog(), "odczyt.csv");
             File.WriteAllLines(plik, new[] { "5901234000011;MLOTEK;Młotek 500 g;3", "5901234000042;WKRETAK;Wkrętak płaski;2" });
             var odczyt = Okna.Odpowiedz("Open", plik);
@@ -112,7 +117,6 @@ namespace MINODOR.Tests
         public void StartPoOdrzuconejPozycjiNieZglaszaDokumentu()
         {
             var ustawienia = Ustawienia();
-            ustawienia.KatalogKolektora = Path.Combine(NowyKatalog(), "kolektor");
             var plik = Path.Combine(NowyKatalog(), "odczyt.csv");
             File.WriteAllLines(plik, new[] { ";;bez kodu;1" });
             var odczyt = Okna.Odpowiedz("Open", plik);
@@ -140,7 +144,6 @@ namespace MINODOR.Tests
         {
             var ustawienia = Ustawienia();
             ustawienia.Serwer = "127.0.0.1,1";
-            ustawienia.KatalogKolektora = Path.Combine(NowyKatalog(), "kolektor");
             var blad = Okna.Odpowiedz("Błąd");
             Program.Uruchom(ustawienia, new[] { "zapis" });
             Assert.True(blad.Result);
