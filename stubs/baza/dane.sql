@@ -41,7 +41,7 @@ INSERT INTO tw_Cena (tc_IdTowar, tc_CenaNetto1, tc_CenaBrutto1, tc_CenaNetto2, t
     (5, 60.00, 73.80, 55.00, 67.65, 50.00, 61.50),
     (6, 50.00, 61.50, 50.00, 61.50, 50.00, 61.50);
 
--- SRUBY has no stock row in the shop, so it is not listed for warehouse 2.
+-- SRUBY has no stock row in the shop, so it is listed for warehouse 2 with no stock.
 INSERT INTO tw_Stan (st_TowId, st_MagId, st_Stan, st_StanRez) VALUES
     (1, 1, 25, 3), (1, 2, 4, 0),
     (2, 1, 40, 5), (2, 2, 10, 2),

@@ -131,7 +131,7 @@ INSERT INTO tw_Stan (st_TowId, st_MagId) SELECT tw_Id, 1 FROM t", symbol, kod);
         [InlineData(1, false, false, 0, 1, IloscRodzaj.Stan, CenaNettoRodzaj.Sprzedazy, false,
             "FARBA:5901234000073:8:0:0|MLOTEK:5901234000011:25:49.2:40|SRUBY::100:1.23:1|WKRETAK:5901234000042:40:18.45:15|ZESTAW:5901234000066:6:73.8:60")]
         [InlineData(2, true, false, 0, 2, IloscRodzaj.Dostepne, CenaNettoRodzaj.Zakupu, false,
-            "FARBA:5901234000073:2:0:20|KLEJ:5901234000059:0:22.14:|MLOTEK:5901234000011:4:44.28:32|WKRETAK:5901234000042:8:16.61:12|ZESTAW:5901234000066:2:67.65:")]
+            "FARBA:5901234000073:2:0:20|KLEJ:5901234000059:0:22.14:|MLOTEK:5901234000011:4:44.28:32|SRUBY::0:0.98:0.5|WKRETAK:5901234000042:8:16.61:12|ZESTAW:5901234000066:2:67.65:")]
         [InlineData(1, true, true, 1, 3, IloscRodzaj.Dostepne, CenaNettoRodzaj.Sprzedazy, false,
             "FARBA:5901234000073:6:0:0|KLEJ:5901234000059:12:20.91:17")]
         [InlineData(1, false, false, 2, 10, IloscRodzaj.Stan, CenaNettoRodzaj.Sprzedazy, true,

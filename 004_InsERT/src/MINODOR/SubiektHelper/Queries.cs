@@ -46,9 +46,9 @@ FROM
 	LEFT OUTER JOIN sl_Magazyn 
 	INNER JOIN  tw_Stan Stany 
 	ON sl_Magazyn.mag_Id = Stany.st_MagId 
-	ON Tw.tw_Id = Stany.st_TowId 
+	ON Tw.tw_Id = Stany.st_TowId AND sl_magazyn.mag_id=@MagazynId
 WHERE 
-	(Tw.tw_RODZAJ=1 OR Tw.tw_RODZAJ=8) AND sl_magazyn.mag_id=@MagazynId";
+	(Tw.tw_RODZAJ=1 OR Tw.tw_RODZAJ=8)";
 
         /// <summary>
         /// The filters below are appended after the WHERE clause, each starting with AND, so they

@@ -136,8 +136,8 @@ namespace MINODOR.SubiektHelper
 
         public List<Towar> PobierzTowary(PobierzTowaryArgs p)
         {
-            // Stock joins are filtered to one warehouse in WHERE, so a product with no tw_Stan row
-            // there is dropped rather than returned with a null stock.
+            // The stock join is limited to one warehouse in its ON clause, so a product with no
+            // tw_Stan row there is returned with a null stock rather than dropped.
             var query = new StringBuilder(@"
 SELECT 
     Tw.tw_Nazwa AS Nazwa, 
@@ -174,9 +174,9 @@ FROM
 	LEFT OUTER JOIN sl_Magazyn 
 	INNER JOIN  tw_Stan Stany 
 	ON sl_Magazyn.mag_Id = Stany.st_MagId 
-	ON Tw.tw_Id = Stany.st_TowId 
+	ON Tw.tw_Id = Stany.st_TowId AND sl_magazyn.mag_id=@MagazynId
 WHERE 
-	(Tw.tw_RODZAJ=1 OR Tw.tw_RODZAJ=8) AND sl_magazyn.mag_id=@MagazynId");
+	(Tw.tw_RODZAJ=1 OR Tw.tw_RODZAJ=8)");
 
             var lst = new List<SqlParameter>();
             lst.Add(new SqlParameter("@MagazynId", p.MagazynId));
@@ -316,9 +316,10 @@ FROM
 WHERE
     (tw__Towar.tw_Rodzaj=1 OR tw__Towar.tw_Rodzaj=8) AND 
     dok__Dokument.dok_Typ=");
-            // Type, warehouse, status and dates are written into the SQL text rather than passed
-            // as parameters.
+            // Type, warehouse and status are written into the SQL text; the dates are passed as
+            // parameters.
             query.Append((int)e.Typ);
+            var lst = new List<SqlParameter>();
 
             if (e.MagazynId != null)
                 query.Append(" AND dok_MagId=").Append(e.MagazynId);
@@ -336,11 +337,10 @@ WHERE
             // dates unfiltered.
             if (e.DataOd != DateTime.MinValue && e.DataDo != DateTime.MinValue)
             {
-                // Dates are formatted as text in a fixed pattern so the result does not depend on
-                // the machine's culture.
-                string q = String.Format(" AND dok__Dokument.dok_DataWyst BETWEEN '{0}' and '{1}'",
-                    e.DataOd.ToString("yyyy-MM-dd HH:mm:ss"), e.DataDo.ToString("yyyy-MM-dd HH:mm:ss"));
-                query.Append(q);
+                // As parameters the dates do not depend on the server's date format.
+                query.Append(" AND dok__Dokument.dok_DataWyst BETWEEN @DataOd and @DataDo");
+                lst.Add(new SqlParameter("@DataOd", e.DataOd));
+                lst.Add(new SqlParameter("@DataDo", e.DataDo));
             }
             string str = query.ToString();
 
@@ -358,7 +358,7 @@ WHERE
                     NumerDodatkowy = reader.GetString(7)
                 };
                 return pozycja;
-            });
+            }, lst.ToArray());
         }
         public List<Kontrahent> PobierzKontrahentow()
         {   
