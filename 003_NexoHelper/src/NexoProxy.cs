@@ -48,14 +48,16 @@ namespace NexoHelper
 
             parametryPolaczenia = DanePolaczenia.Odbierz();
             
-            // The connection manager is created once. A later call reuses the existing handle and
-            // only repeats the credential check and login.
+            // The connection manager is created once. The handle is opened again when an earlier
+            // attempt failed or Dispose released it; otherwise a later call only repeats the
+            // credential check and login.
             if (mp == null)
             {
                 mp = new MenedzerPolaczen();
                 mp.DostepDoUI = true;
-                sfera = mp.Polacz(parametryPolaczenia, ProductId.Subiekt);
             }
+            if (sfera == null)
+                sfera = mp.Polacz(parametryPolaczenia, ProductId.Subiekt);
 
             // An empty login or password is rejected before Sfera is asked, so SprawdzHaslo only
             // ever receives both values.
@@ -583,8 +585,8 @@ namespace NexoHelper
         }
 
         /// <summary>
-        /// Ensures each product has the scanned barcode. Items lacking a symbol or a barcode are
-        /// skipped.
+        /// Ensures each product has the scanned barcode. Items lacking a symbol or a barcode, or
+        /// whose symbol is unknown, are skipped.
         /// </summary>
         public void DopiszKodyKreskowe(List<Towar> towary, Func<bool> isCancelled, Action<int> reportProgress)
         {
@@ -600,19 +602,23 @@ namespace NexoHelper
                 if (!string.IsNullOrEmpty(towar.Symbol) && !string.IsNullOrEmpty(towar.KodKreskowy))
                 {
                     var asortyment = aktualizacja.Znajdz(towar.Symbol);
+                    if (asortyment == null) continue;
 
-                    // Nothing changes when the barcode is already the primary one.
-                    if (asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.KodyKreskowe == null 
+                    // Nothing changes when the barcode is already the primary one. A product with
+                    // no primary barcode gets the scanned one as primary, and is saved.
+                    if (asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy == null 
                         || asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod != towar.KodKreskowy)
                     {
-                        if(asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.KodyKreskowe == null)
+                        if(asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy == null)
                         {
                             var kod = new KodKreskowy()
                             {
                                 Kod = towar.KodKreskowy
                             };
-                            asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.KodyKreskowe.Add(kod);
+                            asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.KodyKreskowe?.Add(kod);
                             asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy = kod;
+                            if (!asortyment.Zapisz())
+                                throw new Exception(string.Concat(sfera.PodajBledy(asortyment).Select(d => $"Ważność: {d.Waznosc}, Informacja: {d.Tresc}{Environment.NewLine}")));
                         }
                         else
                         {
@@ -884,11 +890,14 @@ namespace NexoHelper
                             nowyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy = new KodKreskowy();
                             nowyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod = towar.KodKreskowy;
                         }
+                        // A failed save throws with the collected errors, and the remaining items
+                        // are abandoned; the lock is released only after the save.
+                        if (!nowyTowar.Zapisz())
+                            throw new Exception(string.Concat(sfera.PodajBledy(nowyTowar).Select(d => $"Ważność: {d.Waznosc}, Informacja: {d.Tresc}{Environment.NewLine}")));
                     }
                     finally
                     {
                         nowyTowar.Odblokuj();
-                        nowyTowar.Zapisz();
                     }
                 }
 
@@ -1029,14 +1038,13 @@ namespace NexoHelper
                     asortyment.WypelnijNaPodstawieSzablonu(szablony.DaneDomyslne.Komplet);
                     foreach (var t in towary)
                     {
-                        var towar = asort.Znajdz(t.Symbol);
-
-                        // An unknown symbol abandons the whole bundle without showing the window.
-                        // An empty symbol skips this check, and Znajdz receives it as is.
-                        if (!string.IsNullOrEmpty(t.Symbol) && asort.Dane.WyszukajPoSymbolu(t.Symbol) == null)
+                        // An unknown or empty symbol abandons the whole bundle without showing the
+                        // window, before it is looked up.
+                        if (string.IsNullOrEmpty(t.Symbol) || asort.Dane.WyszukajPoSymbolu(t.Symbol) == null)
                         {
                             return;
                         }
+                        var towar = asort.Znajdz(t.Symbol);
 
                         var k = new InsERT.Moria.ModelDanych.SkladnikKompletu();
 
@@ -1067,7 +1075,7 @@ namespace NexoHelper
 
         /// <summary>
         /// Releases the Sfera handle once. Setting it to null makes a repeated Dispose do nothing
-        /// and makes PobierzMagazyny return null afterwards.
+        /// and makes PobierzMagazyny return null afterwards; a later Connect opens it again.
         /// </summary>
         public void Dispose()
         {
@@ -1075,6 +1083,7 @@ namespace NexoHelper
             {
                 sfera.Dispose();
                 sfera = null;
+                connected = false;
             }
         }
     }
