@@ -534,7 +534,9 @@ namespace NexoHelper
                     }
                     if (doc == null)
                     {
-                        var asortyment = asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol);
+                        // An item that SprawdzTowar found by its barcode alone is taken by that barcode.
+                        var asortyment = asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol)
+                            ?? asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
                         var p1 = dokument.Pozycje.Dodaj(asortyment, towar.Ilosc, asortyment.PodstawowaJednostkaMiaryAsortymentu);
 
                         if (towar.TerminDostawy.HasValue)
@@ -697,7 +699,9 @@ namespace NexoHelper
                             return;
                         }
 
-                        var asort = asortyment.Dane.WyszukajPoSymbolu(towar.Symbol);
+                        // An item that SprawdzTowar found by its barcode alone is taken by that barcode.
+                        var asort = asortyment.Dane.WyszukajPoSymbolu(towar.Symbol)
+                            ?? asortyment.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
 
                         spis.Pozycje.Dodaj(asort, towar.Ilosc, asort.PodstawowaJednostkaMiaryAsortymentu);
                     }
