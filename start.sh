@@ -4,5 +4,5 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 source stubs/srodowisko.sh
-program=001_MINODORAsystentSGT2/bin/Debug/net48/MINODOR.AsystentSGT2.exe
+program=MINODOR.AsystentSGT2/bin/Debug/net48/MINODOR.AsystentSGT2.exe
 if [ -n "${DISPLAY:-}" ]; then mono "$program" "$@"; else xvfb-run -a mono "$program" "$@"; fi

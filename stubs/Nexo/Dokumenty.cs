@@ -1,6 +1,6 @@
 // Stand-in for InsERT nexo's Sfera API (document services, namespaces
 // InsERT.Moria.Dokumenty.Logistyka, InsERT.Moria.Inwentaryzacja and InsERT.Moria.UI), written
-// from the calls in 003_NexoHelper only so that it builds; never run here, since nexo is not on
+// from the calls in NexoHelper only so that it builds; never run here, since nexo is not on
 // these machines.
 using System.Collections.Generic;
 using InsERT.Moria.Dokumenty.Logistyka;

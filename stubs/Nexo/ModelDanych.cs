@@ -1,6 +1,6 @@
 // Stand-in for InsERT nexo's Sfera API (data entities, namespace InsERT.Moria.ModelDanych),
-// written from the calls in 003_NexoHelper only so that it builds; never run here, since nexo is
-// not on these machines. Plain classes holding what 003 reads and writes.
+// written from the calls in NexoHelper only so that it builds; never run here, since nexo is
+// not on these machines. Plain classes holding what NexoHelper reads and writes.
 using System;
 using System.Collections.Generic;
 

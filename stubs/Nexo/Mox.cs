@@ -1,5 +1,5 @@
 // Stand-in for InsERT nexo's Sfera API (namespaces InsERT.Mox.*), written from the calls in
-// 003_NexoHelper only so that it builds; never run here, since nexo is not on these machines.
+// NexoHelper only so that it builds; never run here, since nexo is not on these machines.
 using System.Collections.Generic;
 using InsERT.Mox.Validation;
 

@@ -1,5 +1,5 @@
 // Stand-in for InsERT nexo's Sfera API (namespace InsERT.Moria.Sfera), written from the calls in
-// 003_NexoHelper only so that it builds; never run here, since nexo is not on these machines.
+// NexoHelper only so that it builds; never run here, since nexo is not on these machines.
 // Everything that would need nexo throws NotSupportedException, starting with Polacz.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for InsERT nexo's Sfera API (services of namespaces InsERT.Moria.Asortymenty, .Klienci,
-// .ModelOrganizacyjny, .CennikiICeny and .PolaWlasne), written from the calls in 003_NexoHelper
+// .ModelOrganizacyjny, .CennikiICeny and .PolaWlasne), written from the calls in NexoHelper
 // only so that it builds; never run here, since nexo is not on these machines.
 using System.Collections.Generic;
 using System.Linq;
