@@ -59,7 +59,6 @@ namespace MINODOR.AsystentSGT2
 
         private void InitializeComponent()
         {
-            ComponentResourceManager resources = new ComponentResourceManager(typeof(ProgressDialog<T>));
             this.progressBar1 = new ProgressBar();
             this.SuspendLayout();
             // 

@@ -31,7 +31,6 @@ namespace MINODOR.SubiektHelper
         }
         public void KonfigurujProgram(Ustawienia ustawienia)
         {
-            var dodatki = new Dodatki();
             // The connection state is kept so that new settings are applied by reconnecting only
             // when a connection was open.
             bool conn = connected;
@@ -342,9 +341,7 @@ WHERE
                 lst.Add(new SqlParameter("@DataOd", e.DataOd));
                 lst.Add(new SqlParameter("@DataDo", e.DataDo));
             }
-            string str = query.ToString();
-
-            return QueryData<PozycjaDokumentu>(str, (reader) =>
+            return QueryData<PozycjaDokumentu>(query.ToString(), (reader) =>
             {
                 PozycjaDokumentu pozycja = new PozycjaDokumentu
                 {
@@ -477,22 +474,22 @@ WHERE
                     // The symbol is used when present, otherwise the barcode.
                     var towar = String.IsNullOrEmpty(pos.Symbol) ? pos.KodKreskowy : pos.Symbol;
                     InsERT.SuPozycja p = (InsERT.SuPozycja)dok.Pozycje.Dodaj(towar);
-                    p.IloscJm = (dynamic)pos.Ilosc;
+                    p.IloscJm = pos.Ilosc;
                     if (pos.TerminDostawy != null)
-                        p.Termin = (dynamic)pos.TerminDostawy;
+                        p.Termin = pos.TerminDostawy;
                     if (!String.IsNullOrEmpty(pos.KodDostawy))
                         p.KodDostawy = pos.KodDostawy;
                     if (pos.CenaBrutto != null)
-                        p.CenaBruttoPrzedRabatem = (dynamic)pos.CenaBrutto;
+                        p.CenaBruttoPrzedRabatem = pos.CenaBrutto;
                     if (pos.CenaNetto != null)
-                        p.CenaNettoPrzedRabatem = (dynamic)pos.CenaNetto;
+                        p.CenaNettoPrzedRabatem = pos.CenaNetto;
 
                     // Pobierz ceny z dokumentu źródłowego
                     if (dokSrc != null)
                     {
                         var twr = (InsERT.Towar)subiekt.Towary.Wczytaj(towar);
                         foreach (InsERT.SuPozycja pSrc in dokSrc.Pozycje)
-                            if ((dynamic)pSrc.TowarId.Equals((dynamic)twr.Identyfikator))
+                            if (pSrc.TowarId.Equals(twr.Identyfikator))
                             {
                                 p.CenaNettoPrzedRabatem = pSrc.CenaNettoPrzedRabatem;
                                 break;
@@ -741,18 +738,18 @@ FROM
                 return true;
             if (!String.IsNullOrEmpty(towar.Symbol) && subiekt.Towary.Istnieje(towar.Symbol))
                 return true;
-            String pom = null;
+            String kodLubSymbol = null;
             if (!String.IsNullOrEmpty(towar.KodKreskowy))
-                pom = towar.KodKreskowy;
+                kodLubSymbol = towar.KodKreskowy;
             else if (!String.IsNullOrEmpty(towar.Symbol))
-                pom = towar.Symbol;
+                kodLubSymbol = towar.Symbol;
             else {
                 // With neither barcode nor symbol there is nothing to look up or create, so the
                 // position is rejected.
                 MessageBox.Show("Pozycja nie posiada kodu kreskowego ani symbolu", "Błąd", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return false;
             }
-            if (MessageBox.Show($"Nie znaleziono towaru o kodzie/symbolu {pom} w bazie Subiekta.{Environment.NewLine}Czy chcesz dodać nowy towar?",
+            if (MessageBox.Show($"Nie znaleziono towaru o kodzie/symbolu {kodLubSymbol} w bazie Subiekta.{Environment.NewLine}Czy chcesz dodać nowy towar?",
                     "Nowy towar", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
                 return false;
             InsERT.Towar t = subiekt.TowaryManager.DodajTowar();
