@@ -459,12 +459,12 @@ namespace NexoHelper
                     DokumentyFS.Popraw(dokFS);
                     break;
                 case DokumentTyp.PA:
-                    var DokumentyFS2 = sfera.PodajObiektTypu<IDokumentSprzedazyOkno>();
-                    if (DokumentyFS2 == null)
+                    var DokumentyPA = sfera.PodajObiektTypu<IDokumentSprzedazyOkno>();
+                    if (DokumentyPA == null)
                     {
                         throw new Exception("Nie udało się otworzyć okna");
                     }
-                    DokumentyFS2.Popraw(dokPA);
+                    DokumentyPA.Popraw(dokPA);
                     break;
                 case DokumentTyp.MM:
                     var DokumentyMM = sfera.PodajObiektTypu<IPrzyjecieMiedzymagazynoweOkno>();

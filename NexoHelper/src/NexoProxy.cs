@@ -36,7 +36,7 @@ namespace NexoHelper
             applicationContext = application;
         }
 		private Ustawienia ustawienia;
-        private MenedzerPolaczen mp;
+        private MenedzerPolaczen menedzerPolaczen;
 
         /// <summary>
         /// Opens the Sfera session and logs the operator in. KonfigurujProgram must be called
@@ -44,20 +44,18 @@ namespace NexoHelper
         /// </summary>
         void UruchomSfere()
         {
-            DanePolaczenia parametryPolaczenia = null;
-
-            parametryPolaczenia = DanePolaczenia.Odbierz();
+            var parametryPolaczenia = DanePolaczenia.Odbierz();
             
             // The connection manager is created once. The handle is opened again when an earlier
             // attempt failed or Dispose released it; otherwise a later call only repeats the
             // credential check and login.
-            if (mp == null)
+            if (menedzerPolaczen == null)
             {
-                mp = new MenedzerPolaczen();
-                mp.DostepDoUI = true;
+                menedzerPolaczen = new MenedzerPolaczen();
+                menedzerPolaczen.DostepDoUI = true;
             }
             if (sfera == null)
-                sfera = mp.Polacz(parametryPolaczenia, ProductId.Subiekt);
+                sfera = menedzerPolaczen.Polacz(parametryPolaczenia, ProductId.Subiekt);
 
             // An empty login or password is rejected before Sfera is asked, so SprawdzHaslo only
             // ever receives both values.
@@ -151,13 +149,13 @@ namespace NexoHelper
         /// </summary>
         public List<Towar> PobierzTowary(PobierzTowaryArgs p)
         {
-            var towary = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
+            var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
             var towarRodzaj = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IRodzajeAsortymentu>().DaneDomyslne.Towar;
             var zestawRodzaj = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IRodzajeAsortymentu>().DaneDomyslne.Komplet;
 
             // Only the default Towar and Komplet kinds are read, so other assortment kinds never
             // reach the scanner.
-            var asort = (from s in towary.Dane.Wszystkie() where s.Rodzaj.Id == towarRodzaj.Id || s.Rodzaj.Id == zestawRodzaj.Id select s);
+            var asort = (from s in asortymenty.Dane.Wszystkie() where s.Rodzaj.Id == towarRodzaj.Id || s.Rodzaj.Id == zestawRodzaj.Id select s);
 
             if (p.GrupaTowarowaId.HasValue)
             {
@@ -168,14 +166,12 @@ namespace NexoHelper
             {
                 asort = from s in asort where s.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod != null select s;
             }
-
-            var podmioty = sfera.PodajObiektTypu<InsERT.Moria.Klienci.IPodmioty>();
             
 
 
             // This projection runs as one query. Collections such as JM, Brutto and Objętosc stay
             // as sequences and are reduced with FirstOrDefault after ToList, in memory.
-            var towary1 = (from s in asort
+            var wiersze = (from s in asort
                           select new
                           {
                               Nazwa = s.Nazwa,
@@ -203,7 +199,7 @@ namespace NexoHelper
 
             // The second pass maps the in-memory rows to Towar. Volume, unit and gross price come
             // from the first unit or price list row found.
-            var towary2 = (from s in towary1 
+            var towary = (from s in wiersze 
                           select new Towar()
                           {
                               Nazwa = s.Nazwa,
@@ -228,11 +224,11 @@ namespace NexoHelper
             // lets a scan of any of its codes match a row.
             if (p.KodyDodatkowe)
             {
-                return PobierzKodyDodatkowe(towary2).OrderBy(t => t.Symbol).ToList();
+                return PobierzKodyDodatkowe(towary).OrderBy(t => t.Symbol).ToList();
             }
             else
             {
-                return towary2.OrderBy(t => t.Symbol).ToList();
+                return towary.OrderBy(t => t.Symbol).ToList();
             }
         }
         /// <summary>
@@ -248,18 +244,18 @@ namespace NexoHelper
 
             // Reads all barcodes of every goods and bundle item, not only those in towary. The
             // Join below drops products that were not requested.
-            var kodySM = (from s in asortymenty.Dane.Wszystkie()
+            var kodyKreskowe = (from s in asortymenty.Dane.Wszystkie()
                          where s.Rodzaj.Id == towarRodzaj.Id || s.Rodzaj.Id == zestawRodzaj.Id
                          select s.PodstawowaJednostkaMiaryAsortymentu.KodyKreskowe).SelectMany(s => s);
 
-            var kodySelect = (from s in kodySM 
+            var kody = (from s in kodyKreskowe 
                               select new 
                               {
                                 Symbol = s.JednostkaMiaryAsortymentu.Asortyment.Symbol,
                                 Kod = s.Kod
                               }).ToList();
 
-            var kodySelect1 = kodySelect.Join(towary, o => o.Symbol, i => i.Symbol, (o, i) => new Towar()
+            var dodatkowe = kody.Join(towary, o => o.Symbol, i => i.Symbol, (o, i) => new Towar()
             {
                 CenaBrutto = i.CenaBrutto,
                 CenaNetto = i.CenaNetto,
@@ -285,10 +281,10 @@ namespace NexoHelper
 
             // Products without a primary barcode have no row from the join, so they are appended
             // unchanged and kept in the result.
-            var szukam = towary.Where(s => s.KodKreskowy == null).ToList();
-            kodySelect1.AddRange(szukam);
+            var bezKodu = towary.Where(s => s.KodKreskowy == null).ToList();
+            dodatkowe.AddRange(bezKodu);
 
-            return kodySelect1;
+            return dodatkowe;
         }
 
         /// <summary>
@@ -490,7 +486,7 @@ namespace NexoHelper
             var magazyn = (from s in mag.Dane.Wszystkie()
                           where s.Id == MagazynId
                           select s).FirstOrDefault();
-            var p = 0;
+            var progress = 0;
             InsERT.Moria.ModelDanych.Dokument doc = null;
             NexoDokument dokument = new NexoDokument(sfera, e.TypDokumentu);
             dokument.Magazyn = magazyn;
@@ -512,10 +508,10 @@ namespace NexoHelper
             {
                 // SingleOrDefault throws if more than one company has the signature. When none
                 // matches, Podmiot is set to null.
-                var kontrahenci = (from s in podmioty.Dane.WszystkieFirmy()
+                var kontrahent = (from s in podmioty.Dane.WszystkieFirmy()
                                    where s.Sygnatura.PelnaSygnatura == e.SymbolKontrahenta
                                    select s).SingleOrDefault();
-                dokument.Podmiot = kontrahenci;
+                dokument.Podmiot = kontrahent;
             }
 
             foreach (var towar in e.Pozycje)
@@ -525,7 +521,7 @@ namespace NexoHelper
                     if (isCancelled.Invoke()) return;
                     // Progress is read before incrementing, so it runs from 0 up to below 100,
                     // with 100 sent after the loop. For example, 4 items report 0, 25, 50 and 75.
-                    reportProgress.Invoke((int)(((double)p++ / (double)e.Pozycje.Count) * 100));
+                    reportProgress.Invoke((int)(((double)progress++ / (double)e.Pozycje.Count) * 100));
                     // If an item cannot be found or created, document building stops silently
                     // without opening the edit window or raising the "not created" exception.
                     if (SprawdzTowar(towar) == false)
@@ -537,11 +533,11 @@ namespace NexoHelper
                         // An item that SprawdzTowar found by its barcode alone is taken by that barcode.
                         var asortyment = asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol)
                             ?? asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
-                        var p1 = dokument.Pozycje.Dodaj(asortyment, towar.Ilosc, asortyment.PodstawowaJednostkaMiaryAsortymentu);
+                        var pozycja = dokument.Pozycje.Dodaj(asortyment, towar.Ilosc, asortyment.PodstawowaJednostkaMiaryAsortymentu);
 
                         if (towar.TerminDostawy.HasValue)
                         {
-                            p1.Termin = towar.TerminDostawy;
+                            pozycja.Termin = towar.TerminDostawy;
                         }
                     }
                     else
@@ -592,18 +588,18 @@ namespace NexoHelper
         /// </summary>
         public void DopiszKodyKreskowe(List<Towar> towary, Func<bool> isCancelled, Action<int> reportProgress)
         {
-            var aktualizacja = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
-            var x = 0;
+            var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
+            var progress = 0;
 
             foreach (var towar in towary)
             {
                 if(isCancelled.Invoke()) return;
                 // Integer progress taken before increment, for example 3 of 4 gives 75. An empty
                 // list never enters the loop, so there is no division by zero.
-                reportProgress.Invoke((x++ * 100) / (towary.Count));
+                reportProgress.Invoke((progress++ * 100) / (towary.Count));
                 if (!string.IsNullOrEmpty(towar.Symbol) && !string.IsNullOrEmpty(towar.KodKreskowy))
                 {
-                    var asortyment = aktualizacja.Znajdz(towar.Symbol);
+                    var asortyment = asortymenty.Znajdz(towar.Symbol);
                     if (asortyment == null) continue;
 
                     // Nothing changes when the barcode is already the primary one. A product with
@@ -626,15 +622,15 @@ namespace NexoHelper
                         {
                             // The barcode is added to the storage unit only if it is not already
                             // among its codes, and the product is saved only in that case.
-                            bool sprawdz = false;
+                            bool czyIstnieje = false;
                             foreach (var k in asortyment.Dane.JednostkaMagazynowa.KodyKreskowe)
                             {
                                 if (k.Kod == towar.KodKreskowy)
                                 {
-                                    sprawdz = true;
+                                    czyIstnieje = true;
                                 }
                             }
-                            if (!sprawdz)
+                            if (!czyIstnieje)
                             {
                                 var kod = new KodKreskowy()
                                 {
@@ -670,7 +666,7 @@ namespace NexoHelper
         /// </summary>
         public void UtworzInwentaryzacje(List<Towar> pozycje, Func<bool> isCancelled, Action<int> reportProgress)
         {
-            var asortyment = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
+            var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
             var spisyInwentaryzacyjne = sfera.PodajObiektTypu<InsERT.Moria.Inwentaryzacja.ISpisyInwentaryzacyjne>();
             var konfiguracja = sfera.PodajObiektTypu<InsERT.Moria.Dokumenty.Logistyka.IKonfiguracje>().DaneDomyslne.SpisInwentaryzacyjny;
             var mag = sfera.PodajObiektTypu<InsERT.Moria.ModelOrganizacyjny.IMagazyny>();
@@ -679,18 +675,16 @@ namespace NexoHelper
                           select m).FirstOrDefault();
             var spis = spisyInwentaryzacyjne.Utworz(konfiguracja);
             spis.Dane.Magazyn = magazyn;
-            var towaryExp = pozycje;
+            var progress = 0;
 
-            var q = 0;
-
-            foreach (var towar in towaryExp)
+            foreach (var towar in pozycje)
             {
                 try
                 {
                     if (isCancelled.Invoke()) return;
                     // Progress is counted in the same way as in UtworzDokument, from 0 up to below
                     // 100, with 100 sent at the end.
-                    reportProgress.Invoke((int)((double)q++ / (double)pozycje.Count * 100));
+                    reportProgress.Invoke((int)((double)progress++ / (double)pozycje.Count * 100));
 
                     try
                     {
@@ -700,8 +694,8 @@ namespace NexoHelper
                         }
 
                         // An item that SprawdzTowar found by its barcode alone is taken by that barcode.
-                        var asort = asortyment.Dane.WyszukajPoSymbolu(towar.Symbol)
-                            ?? asortyment.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
+                        var asort = asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol)
+                            ?? asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
 
                         spis.Pozycje.Dodaj(asort, towar.Ilosc, asort.PodstawowaJednostkaMiaryAsortymentu);
                     }
@@ -754,13 +748,13 @@ namespace NexoHelper
         /// </summary>
         private bool SprawdzTowar(Towar towar)
         {
-            var asortyment = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
+            var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
 
             if (!string.IsNullOrEmpty(towar.KodKreskowy))
             {
                 // SingleOrDefault throws when two products share the same primary barcode, and the
                 // caller then treats the item as failed.
-                var asort = asortyment.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
+                var asort = asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
                 if (asort != null)
                 {
                     return true;
@@ -768,20 +762,20 @@ namespace NexoHelper
             }
 
 
-            if (!string.IsNullOrEmpty(towar.Symbol) && asortyment.Dane.WyszukajPoSymbolu(towar.Symbol) != null)
+            if (!string.IsNullOrEmpty(towar.Symbol) && asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol) != null)
             {
                 return true;
             }
 
 
-            string komunikat = null;
+            string kodLubSymbol = null;
             if (!string.IsNullOrEmpty(towar.KodKreskowy))
             {
-                komunikat = towar.KodKreskowy;
+                kodLubSymbol = towar.KodKreskowy;
             }
             else if (!string.IsNullOrEmpty(towar.Symbol))
             {
-                komunikat = towar.Symbol;
+                kodLubSymbol = towar.Symbol;
             }
             else
             {
@@ -790,7 +784,7 @@ namespace NexoHelper
             }
 
 
-            if (System.Windows.Forms.MessageBox.Show($"Nie znaleziono towaru o kodzie/symbolu {komunikat} w bazie Subiekta.{Environment.NewLine}Czy chcesz dodać nowy towar?"
+            if (System.Windows.Forms.MessageBox.Show($"Nie znaleziono towaru o kodzie/symbolu {kodLubSymbol} w bazie Subiekta.{Environment.NewLine}Czy chcesz dodać nowy towar?"
                                                                                                                                         , "Nowy towar"
                                                                                                                                         , System.Windows.Forms.MessageBoxButtons.YesNo
                                                                                                                                         , System.Windows.Forms.MessageBoxIcon.Question)
@@ -801,9 +795,9 @@ namespace NexoHelper
 
             applicationContext.Dispatcher.Invoke(() =>
             {
-                var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymentOkno>();
+                var asortymentOkno = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymentOkno>();
                 var jednostkaMiary = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IJednostkiMiar>();
-                if (asortymenty != null)
+                if (asortymentOkno != null)
                 {
                     var nowyTowar = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>().Utworz();
                     // A new product gets "piece" as its base unit before the barcode is attached,
@@ -829,7 +823,7 @@ namespace NexoHelper
                     }
 
 
-                    asortymenty.Popraw(nowyTowar);
+                    asortymentOkno.Popraw(nowyTowar);
                     if (nowyTowar.Dane.Id == 0)
                     {
                         Util.ShowInformation("Towar nie został zapisany");
@@ -848,12 +842,12 @@ namespace NexoHelper
             // product saved with a different code or symbol still counts as not found.
             if (!string.IsNullOrEmpty(towar.KodKreskowy))
             {
-                if (asortyment.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault() != null)
+                if (asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault() != null)
                 {
                     return true;
                 }
             }
-            if (!string.IsNullOrEmpty(towar.Symbol) && asortyment.Dane.WyszukajPoSymbolu(towar.Symbol) != null)
+            if (!string.IsNullOrEmpty(towar.Symbol) && asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol) != null)
             {
                 return true;
             }
@@ -867,41 +861,41 @@ namespace NexoHelper
         /// </summary>
         public void AktualizujKody(List<Towar> towary, Func<bool> isCancelled, Action<int> reportProgress)
         {
-            var ix = 0;
-            var todo = "";
+            var progress = 0;
+            var poprzedniSymbol = "";
             foreach (var towar in towary)
             {
-                if(todo == towar.Symbol) { continue; }
-                todo = towar.Symbol;
+                if(poprzedniSymbol == towar.Symbol) { continue; }
+                poprzedniSymbol = towar.Symbol;
                 if (isCancelled.Invoke()) return;
                 // Progress is measured against all items, skipped duplicates included, so it may
                 // stay below 100 at the end.
-                reportProgress.Invoke((int)(((double)ix / (double)towary.Count()) * 100));
-                ix++;
-                var asortyment = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
-                var asort = asortyment.Dane.Wszystkie().SingleOrDefault(s => s.Symbol == towar.Symbol);
+                reportProgress.Invoke((int)(((double)progress / (double)towary.Count()) * 100));
+                progress++;
+                var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
+                var asort = asortymenty.Dane.Wszystkie().SingleOrDefault(s => s.Symbol == towar.Symbol);
                 if (asort!=null)
                 {
-                    var nowyTowar = asortyment.Znajdz(asort);
+                    var edytowanyTowar = asortymenty.Znajdz(asort);
                     try
                     {
-                        if (nowyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy != null)
+                        if (edytowanyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy != null)
                         {
-                            nowyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod = towar.KodKreskowy;
+                            edytowanyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod = towar.KodKreskowy;
                         }
                         else
                         {
-                            nowyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy = new KodKreskowy();
-                            nowyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod = towar.KodKreskowy;
+                            edytowanyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy = new KodKreskowy();
+                            edytowanyTowar.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy.Kod = towar.KodKreskowy;
                         }
                         // A failed save throws with the collected errors, and the remaining items
                         // are abandoned; the lock is released only after the save.
-                        if (!nowyTowar.Zapisz())
-                            throw new Exception(string.Concat(sfera.PodajBledy(nowyTowar).Select(d => $"Ważność: {d.Waznosc}, Informacja: {d.Tresc}{Environment.NewLine}")));
+                        if (!edytowanyTowar.Zapisz())
+                            throw new Exception(string.Concat(sfera.PodajBledy(edytowanyTowar).Select(d => $"Ważność: {d.Waznosc}, Informacja: {d.Tresc}{Environment.NewLine}")));
                     }
                     finally
                     {
-                        nowyTowar.Odblokuj();
+                        edytowanyTowar.Odblokuj();
                     }
                 }
 
@@ -1033,22 +1027,22 @@ namespace NexoHelper
         {
             applicationContext.Dispatcher.Invoke(() =>
             {
-                var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymentOkno>();
-                if (asortymenty != null)
+                var asortymentOkno = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymentOkno>();
+                if (asortymentOkno != null)
                 {
-                    var asort = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
+                    var asortymenty = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.IAsortymenty>();
                     var szablony = sfera.PodajObiektTypu<InsERT.Moria.Asortymenty.ISzablonyAsortymentu>();
-                    var asortyment = asort.Utworz();
+                    var asortyment = asortymenty.Utworz();
                     asortyment.WypelnijNaPodstawieSzablonu(szablony.DaneDomyslne.Komplet);
                     foreach (var t in towary)
                     {
                         // An unknown or empty symbol abandons the whole bundle without showing the
                         // window, before it is looked up.
-                        if (string.IsNullOrEmpty(t.Symbol) || asort.Dane.WyszukajPoSymbolu(t.Symbol) == null)
+                        if (string.IsNullOrEmpty(t.Symbol) || asortymenty.Dane.WyszukajPoSymbolu(t.Symbol) == null)
                         {
                             return;
                         }
-                        var towar = asort.Znajdz(t.Symbol);
+                        var towar = asortymenty.Znajdz(t.Symbol);
 
                         var k = new InsERT.Moria.ModelDanych.SkladnikKompletu();
 
@@ -1060,7 +1054,7 @@ namespace NexoHelper
                     }
 
 
-                    asortymenty.Popraw(asortyment);
+                    asortymentOkno.Popraw(asortyment);
                     if (asortyment.Dane.Id == 0)
                     {
                         Util.ShowInformation("Towar nie został zapisany");
