@@ -3,6 +3,7 @@ using MINODOR.Common.Args;
 using MINODOR.Common.Interfaces;
 using MINODOR.Common.Models;
 using InsERT.Mox.Product;
+using InsERT.Mox.ObiektyBiznesowe;
 using InsERT.Moria.ModelDanych;
 using InsERT.Moria.Sfera;
 using System;
@@ -532,7 +533,7 @@ namespace NexoHelper
                     {
                         // An item that SprawdzTowar found by its barcode alone is taken by that barcode.
                         var asortyment = asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol)
-                            ?? asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
+                            ?? ZnajdzPoKodzie(asortymenty, towar.KodKreskowy);
                         var pozycja = dokument.Pozycje.Dodaj(asortyment, towar.Ilosc, asortyment.PodstawowaJednostkaMiaryAsortymentu);
 
                         if (towar.TerminDostawy.HasValue)
@@ -616,7 +617,7 @@ namespace NexoHelper
                             asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.KodyKreskowe?.Add(kod);
                             asortyment.Dane.PodstawowaJednostkaMiaryAsortymentu.PodstawowyKodKreskowy = kod;
                             if (!asortyment.Zapisz())
-                                throw new Exception(string.Concat(sfera.PodajBledy(asortyment).Select(d => $"Ważność: {d.Waznosc}, Informacja: {d.Tresc}{Environment.NewLine}")));
+                                throw new Exception(OpisBledow(asortyment));
                         }
                         else
                         {
@@ -641,17 +642,10 @@ namespace NexoHelper
                                 if (!asortyment.Zapisz())
                                 {
                                     asortyment.WypiszBledy();
-                                    var bledy = sfera.PodajBledy(asortyment);
-                                    StringBuilder komunikat = new StringBuilder();
-                                    foreach (var d in bledy)
-                                    {
-                                        komunikat.AppendLine($"Ważność: {d.Waznosc.ToString()}, Informacja: {d.Tresc}");
-                                    }
-
                                     // Save errors are combined into one message, one line per
                                     // error with its severity, and the remaining items are
                                     // abandoned.
-                                    throw new Exception(komunikat.ToString());
+                                    throw new Exception(OpisBledow(asortyment));
                                 }
                             }
                         }  
@@ -695,7 +689,7 @@ namespace NexoHelper
 
                         // An item that SprawdzTowar found by its barcode alone is taken by that barcode.
                         var asort = asortymenty.Dane.WyszukajPoSymbolu(towar.Symbol)
-                            ?? asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
+                            ?? ZnajdzPoKodzie(asortymenty, towar.KodKreskowy);
 
                         spis.Pozycje.Dodaj(asort, towar.Ilosc, asort.PodstawowaJednostkaMiaryAsortymentu);
                     }
@@ -752,9 +746,7 @@ namespace NexoHelper
 
             if (!string.IsNullOrEmpty(towar.KodKreskowy))
             {
-                // SingleOrDefault throws when two products share the same primary barcode, and the
-                // caller then treats the item as failed.
-                var asort = asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault();
+                var asort = ZnajdzPoKodzie(asortymenty, towar.KodKreskowy);
                 if (asort != null)
                 {
                     return true;
@@ -842,7 +834,7 @@ namespace NexoHelper
             // product saved with a different code or symbol still counts as not found.
             if (!string.IsNullOrEmpty(towar.KodKreskowy))
             {
-                if (asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == towar.KodKreskowy).SingleOrDefault() != null)
+                if (ZnajdzPoKodzie(asortymenty, towar.KodKreskowy) != null)
                 {
                     return true;
                 }
@@ -853,6 +845,28 @@ namespace NexoHelper
             }
             return false;
 
+        }
+
+        /// <summary>
+        /// The product whose storage unit has this primary barcode, or null. SingleOrDefault throws
+        /// when two products share it, and the caller then treats the item as failed.
+        /// </summary>
+        private static Asortyment ZnajdzPoKodzie(InsERT.Moria.Asortymenty.IAsortymenty asortymenty, string kod)
+        {
+            return asortymenty.Dane.Wszystkie().Where(s => s.JednostkaMagazynowa.PodstawowyKodKreskowy.Kod == kod).SingleOrDefault();
+        }
+
+        /// <summary>
+        /// The errors that stopped obiekt from being saved, one line each with its severity.
+        /// </summary>
+        private string OpisBledow(IObiektBiznesowy obiekt)
+        {
+            StringBuilder komunikat = new StringBuilder();
+            foreach (var d in sfera.PodajBledy(obiekt))
+            {
+                komunikat.AppendLine($"Ważność: {d.Waznosc}, Informacja: {d.Tresc}");
+            }
+            return komunikat.ToString();
         }
 
         /// <summary>
@@ -891,7 +905,7 @@ namespace NexoHelper
                         // A failed save throws with the collected errors, and the remaining items
                         // are abandoned; the lock is released only after the save.
                         if (!edytowanyTowar.Zapisz())
-                            throw new Exception(string.Concat(sfera.PodajBledy(edytowanyTowar).Select(d => $"Ważność: {d.Waznosc}, Informacja: {d.Tresc}{Environment.NewLine}")));
+                            throw new Exception(OpisBledow(edytowanyTowar));
                     }
                     finally
                     {
@@ -943,14 +957,7 @@ namespace NexoHelper
                 if (!zamowienieOdKlienta.Zapisz())
                 {
                     zamowienieOdKlienta.WypiszBledy();
-                    var bledy = sfera.PodajBledy(zamowienieOdKlienta);
-                    StringBuilder komunikat = new StringBuilder();
-                    foreach (var d in bledy)
-                    {
-                        komunikat.AppendLine($"Ważność: {d.Waznosc.ToString()}, Informacja: {d.Tresc}");
-                    }
-
-                    throw new Exception(komunikat.ToString());
+                    throw new Exception(OpisBledow(zamowienieOdKlienta));
                 }
             }else if (dokument.Symbol.Equals("ZD"))
             {
@@ -975,14 +982,7 @@ namespace NexoHelper
                 if (!zamowienieDoDostawcy.Zapisz())
                 {
                     zamowienieDoDostawcy.WypiszBledy();
-                    var bledy = sfera.PodajBledy(zamowienieDoDostawcy);
-                    StringBuilder komunikat = new StringBuilder();
-                    foreach (var d in bledy)
-                    {
-                        komunikat.AppendLine($"Ważność: {d.Waznosc.ToString()}, Informacja: {d.Tresc}");
-                    }
-
-                    throw new Exception(komunikat.ToString());
+                    throw new Exception(OpisBledow(zamowienieDoDostawcy));
                 }
             }
             
